@@ -55,7 +55,7 @@ namespace BriviTor.ConstantesGlobals
                 case (int)BuildVersionCodes.Lollipop:
                     return "LOLLIPOP";
                 case (int)BuildVersionCodes.LollipopMr1:
-                    return "LollipopMr1";
+                    return "LOLLIPOP_MR1";
                 case (int)BuildVersionCodes.M:
                     return "M";
                 case (int)BuildVersionCodes.N:
