@@ -304,7 +304,7 @@ namespace BriviTor.ClassActivity
                         progressBar.Visibility = ViewStates.Invisible;
                         view.StopLoading();
                         auxLib.ChamarMaps(url);
-
+                        return true;
                     }
                     #endregion
                     #region abrir PDF seminotas e boletos
@@ -329,7 +329,7 @@ namespace BriviTor.ClassActivity
                         progressBar.Visibility = ViewStates.Invisible;
                         view.StopLoading();
                         auxLib.CopiarBoletoUrl(url);
-                       
+                        return true;
                     }
                     #endregion
                     #endregion
