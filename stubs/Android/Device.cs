@@ -29,8 +29,13 @@ namespace Android
         static (Activity caller, int code) pendingResult;
         static (Activity caller, string[] permissions, int code) pendingPermission;
 
-        // The app's personal folder (Environment.SpecialFolder.Personal) lies on the device.
-        static Device() => System.Environment.SetEnvironmentVariable("HOME", Root);
+        // The app's personal and data folders (SpecialFolder.Personal, LocalApplicationData) lie on the device.
+        static Device()
+        {
+            System.Environment.SetEnvironmentVariable("HOME", Root);
+            Directory.CreateDirectory(Path.Combine(Root, "Documents"));
+            Directory.CreateDirectory(Path.Combine(Root, ".local", "share"));
+        }
 
         public static Activity Top => Activities.LastOrDefault();
 
