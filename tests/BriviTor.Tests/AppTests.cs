@@ -89,7 +89,7 @@ public class AppTests
     [InlineData(false, "zoomus://zoom.us/join?confno=1", null, "outside: android.intent.action.VIEW https://play.google.com/store/apps/details?id=us.zoom.videomeetings&hl=pt_BR")]
     [InlineData(false, "tel:5550100", null, "outside: android.intent.action.DIAL tel:5550100")]
     [InlineData(false, "https://apianexo.provider.example/api/anexo/arquivo?id=42", null,
-        "permission asked: android.permission.WRITE_EXTERNAL_STORAGE", "download: https://apianexo.provider.example/api/anexo/arquivo?id=42 -> Download/anexo_42.pdf")]
+        "permission asked: android.permission.WRITE_EXTERNAL_STORAGE")]
     [InlineData(false, "http://app.provider.example/Mapa?latitude=1", null, "outside: android.intent.action.VIEW http://app.provider.example/Mapa?latitude=1")]
     [InlineData(false, "http://app.provider.example/Boleto?dl=1", null,
         "permission asked: android.permission.WRITE_EXTERNAL_STORAGE", "outside: android.intent.action.VIEW http://app.provider.example/Boleto?dl=1")]
@@ -106,13 +106,16 @@ public class AppTests
     }
 
     [Fact]
-    public void PdfOpensOnceMoreWhenStorageIsGranted()
+    public void PdfOpensOnceMoreAndAttachmentsDownloadWhenStorageIsGranted()
     {
         Device.Tap(Resource.Id.btnEntrar);
         Device.Link("http://app.provider.example/Boleto?dl=1");
         Device.Events.Clear();
         Device.Permit(true);
         Assert.Equal(new[] { "outside: android.intent.action.VIEW http://app.provider.example/Boleto?dl=1" }, Device.Events);
+        Device.Events.Clear();
+        Device.Link("https://apianexo.provider.example/api/anexo/arquivo?id=42");
+        Assert.Equal(new[] { "download: https://apianexo.provider.example/api/anexo/arquivo?id=42 -> Download/anexo_42.pdf" }, Device.Events);
     }
 
     [Theory]

@@ -173,7 +173,7 @@ namespace BriviTor.ClassActivity
                 // other codes go to the base class.
                 if (requestCode == 0)
                 {
-                    if (grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted)
+                    if (grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted && permissions.Length > 1)
                     {
                         auxLib.ChamarPDF(permissions[1]);
                     }
@@ -271,6 +271,8 @@ namespace BriviTor.ClassActivity
                     {
 
                         Android.Widget.Toast.MakeText(WebViewActivity, "A foto não pode ser criada, tente novamente!", Android.Widget.ToastLength.Short).Show();
+                        WebViewActivity.mUploadMessage.OnReceiveValue(null);
+                        WebViewActivity.mUploadMessage = null;
                         return;
                     }
 

@@ -60,6 +60,8 @@ namespace BriviTor.ClassActivity
                         catch (Exception ex)
                         {
                             Android.Widget.Toast.MakeText(this.WebViewActivity, "A foto não pode ser criada, tente novamente!", Android.Widget.ToastLength.Short).Show();
+                            this.WebViewActivity.mUploadMessage.OnReceiveValue(null);
+                            this.WebViewActivity.mUploadMessage = null;
                             return;
                         }
                         if (photoFile != null)
@@ -291,8 +293,10 @@ namespace BriviTor.ClassActivity
                             ActivityCompat.RequestPermissions(contextWebLoadActivity, new String[] { Android.Manifest.Permission.WriteExternalStorage, url }, 0);
                           
                         }
-                       
-                        auxLib.startDownload(url);
+                        else
+                        {
+                            auxLib.startDownload(url);
+                        }
 
                         return true;
                     }
