@@ -20,6 +20,14 @@ namespace Android
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
         }
     }
+
+    public static class Resource
+    {
+        public static class Id
+        {
+            public const int Home = 16908332;
+        }
+    }
 }
 
 namespace Android.App

@@ -113,7 +113,7 @@ namespace Android
             Top.OnKeyDown(Keycode.Back, new KeyEvent());
         }
 
-        public static void Up() => Top.OnOptionsItemSelected(new MenuItem { ItemId = 16908332 });
+        public static void Up() => Top.OnOptionsItemSelected(new MenuItem { ItemId = Resource.Id.Home });
 
         public static void Tap(int id) => Top.FindViewById<View>(id).PerformClick();
 

@@ -15,6 +15,7 @@ using Build = Android.OS.Build;
 using Android.Webkit;
 using Android.Widget;
 using BriviTor;
+using Resource = BriviTor.Resource;
 using BriviTor.ClassActivity;
 using ClassLibrary.Dao;
 using ClassLibrary.Gerenciar;

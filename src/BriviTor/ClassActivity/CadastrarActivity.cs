@@ -192,8 +192,8 @@ namespace BriviTor.ClassActivity
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
             int id = item.ItemId;
-            // This item id returns to the login screen and closes sign-up.
-            if (id == 16908332)
+            // The up button returns to the login screen and closes sign-up.
+            if (id == Android.Resource.Id.Home)
             {
                 aux.ChamarLogin();
                 this.Finish();

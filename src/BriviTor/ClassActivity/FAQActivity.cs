@@ -64,7 +64,7 @@ namespace BriviTor.ClassActivity
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
             // Finishes the screen, then still passes the item to the base class.
-            if (item.ItemId == 16908332)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 Finish();
             }
