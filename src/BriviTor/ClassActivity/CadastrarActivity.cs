@@ -167,8 +167,6 @@ namespace BriviTor.ClassActivity
             var auxLib = new AuxiliarLib(this);
             try
             {
-                var resultado = ContextCompat.CheckSelfPermission(this, Manifest.Permission.WriteExternalStorage);
-
                 // Request code 0 is the storage permission request raised in OnShowFileChooser;
                 // other codes go to the base class.
                 if (requestCode == 0)

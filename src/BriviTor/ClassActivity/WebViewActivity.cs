@@ -267,7 +267,7 @@ namespace BriviTor.ClassActivity
                             var _db = new Database();
                             _db.CriarDatabase("Autologin");
                             var _main = new MainLib(contextWebLoadActivity);
-                            var t = _main.InativarNIU();
+                            _main.InativarNIU();
                             _db.DeletarTodos();
                         }
                         aux.ChamarLogin();
@@ -487,11 +487,9 @@ namespace BriviTor.ClassActivity
             var auxLib = new AuxiliarLib(this);
             try
             {
-                var PermissionExterno = ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage);
-
                         if (requestCode == 0)
                         {
-                            if (grantResults.Length > 0 && System.Convert.ToInt32(grantResults[0]) == 0 && permissions.Length > 1) { auxLib.ChamarPDF(permissions[1]); }
+                            if (grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted && permissions.Length > 1) { auxLib.ChamarPDF(permissions[1]); }
                         }
                         else
                         {
