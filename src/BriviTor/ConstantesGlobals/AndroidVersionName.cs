@@ -12,53 +12,53 @@ namespace BriviTor.ConstantesGlobals
         {
             // Levels newer than N, and any level not listed, fall to the default and return null,
             // so callers must handle null.
-            switch (Convert.ToInt32(Build.VERSION.SdkInt))
+            switch (Build.VERSION.SdkInt)
             {
-                case (int)BuildVersionCodes.Base:
+                case BuildVersionCodes.Base:
                     return "BASE";
-                case (int)BuildVersionCodes.Base11:
+                case BuildVersionCodes.Base11:
                     return "BASE_1_1";
-                case (int)BuildVersionCodes.Cupcake:
+                case BuildVersionCodes.Cupcake:
                     return "CUPCAKE";
-                case (int)BuildVersionCodes.Donut:
+                case BuildVersionCodes.Donut:
                     return "DONUT";
-                case (int)BuildVersionCodes.Eclair:
+                case BuildVersionCodes.Eclair:
                     return "ECLAIR";
-                case (int)BuildVersionCodes.Eclair01:
+                case BuildVersionCodes.Eclair01:
                     return "ECLAIR_0_1";
-                case (int)BuildVersionCodes.EclairMr1:
+                case BuildVersionCodes.EclairMr1:
                     return "ECLAIR_MR1";
-                case (int)BuildVersionCodes.Froyo:
+                case BuildVersionCodes.Froyo:
                     return "FROYO";
-                case (int)BuildVersionCodes.Gingerbread:
+                case BuildVersionCodes.Gingerbread:
                     return "GINGERBREAD";
-                case (int)BuildVersionCodes.GingerbreadMr1:
+                case BuildVersionCodes.GingerbreadMr1:
                     return "GINGERBREAD_MR1";
-                case (int)BuildVersionCodes.Honeycomb:
+                case BuildVersionCodes.Honeycomb:
                     return "HONEYCOMB";
-                case (int)BuildVersionCodes.HoneycombMr1:
+                case BuildVersionCodes.HoneycombMr1:
                     return "HONEYCOMB_MR1";
-                case (int)BuildVersionCodes.HoneycombMr2:
+                case BuildVersionCodes.HoneycombMr2:
                     return "HONEYCOMB_MR2";
-                case (int)BuildVersionCodes.IceCreamSandwich:
+                case BuildVersionCodes.IceCreamSandwich:
                     return "ICE_CREAM_SANDWICH";
-                case (int)BuildVersionCodes.IceCreamSandwichMr1:
+                case BuildVersionCodes.IceCreamSandwichMr1:
                     return "ICE_CREAM_SANDWICH_MR1";
-                case (int)BuildVersionCodes.JellyBean:
+                case BuildVersionCodes.JellyBean:
                     return "JELLY_BEAN";
-                case (int)BuildVersionCodes.JellyBeanMr1:
+                case BuildVersionCodes.JellyBeanMr1:
                     return "JELLY_BEAN_MR1";
-                case (int)BuildVersionCodes.JellyBeanMr2:
+                case BuildVersionCodes.JellyBeanMr2:
                     return "JELLY_BEAN_MR2";
-                case (int)BuildVersionCodes.Kitkat:
+                case BuildVersionCodes.Kitkat:
                     return "KITKAT";
-                case (int)BuildVersionCodes.Lollipop:
+                case BuildVersionCodes.Lollipop:
                     return "LOLLIPOP";
-                case (int)BuildVersionCodes.LollipopMr1:
+                case BuildVersionCodes.LollipopMr1:
                     return "LOLLIPOP_MR1";
-                case (int)BuildVersionCodes.M:
+                case BuildVersionCodes.M:
                     return "M";
-                case (int)BuildVersionCodes.N:
+                case BuildVersionCodes.N:
                     return "N";
                 default:
                     return null;
