@@ -217,11 +217,11 @@ namespace BriviTor.ClassActivity
         {
             private Android.App.AlertDialog.Builder alerta;
             private Android.App.Dialog caixaAlerta;
-            CadastrarActivity WebViewActivity;
+            CadastrarActivity cadastrarActivity;
 
             public CustomWebChromeClient(CadastrarActivity activity)
             {
-                WebViewActivity = activity;
+                cadastrarActivity = activity;
             }
 
             /// <summary>
@@ -230,7 +230,7 @@ namespace BriviTor.ClassActivity
             /// </summary>
             public override bool OnShowFileChooser(WebView webView, IValueCallback filePathCallback, FileChooserParams fileChooserParams)
             {
-                var resultado = ContextCompat.CheckSelfPermission(WebViewActivity, Manifest.Permission.WriteExternalStorage).ToString();
+                var resultado = ContextCompat.CheckSelfPermission(cadastrarActivity, Manifest.Permission.WriteExternalStorage).ToString();
 
 
                 // The enum's ToString is compared with "Denied"; permission is requested and the
@@ -238,7 +238,7 @@ namespace BriviTor.ClassActivity
                 // granting.
                 if (resultado == "Denied")
                 {
-                    ActivityCompat.RequestPermissions(WebViewActivity, new string[] { Manifest.Permission.WriteExternalStorage },0);
+                    ActivityCompat.RequestPermissions(cadastrarActivity, new string[] { Manifest.Permission.WriteExternalStorage },0);
                 }
 
                 if (resultado == "Denied")
@@ -246,9 +246,9 @@ namespace BriviTor.ClassActivity
                     return false;
                 }
 
-                WebViewActivity.mUploadMessage = filePathCallback;
+                cadastrarActivity.mUploadMessage = filePathCallback;
 
-                alerta = new Android.App.AlertDialog.Builder(WebViewActivity);
+                alerta = new Android.App.AlertDialog.Builder(cadastrarActivity);
                 
                 alerta.SetTitle("Enviar Imagem");
                 alerta.SetMessage("Deseja enviar imagem da galeria ou tirar uma foto?");
@@ -268,9 +268,9 @@ namespace BriviTor.ClassActivity
                     catch (System.Exception e)
                     {
 
-                        Android.Widget.Toast.MakeText(WebViewActivity, "A foto não pode ser criada, tente novamente!", Android.Widget.ToastLength.Short).Show();
-                        WebViewActivity.mUploadMessage.OnReceiveValue(null);
-                        WebViewActivity.mUploadMessage = null;
+                        Android.Widget.Toast.MakeText(cadastrarActivity, "A foto não pode ser criada, tente novamente!", Android.Widget.ToastLength.Short).Show();
+                        cadastrarActivity.mUploadMessage.OnReceiveValue(null);
+                        cadastrarActivity.mUploadMessage = null;
                         return;
                     }
 
@@ -279,14 +279,14 @@ namespace BriviTor.ClassActivity
                         // The authority must match the FileProvider declared in the manifest,
                         // otherwise GetUriForFile throws.
                         var photoURI = Android.Support.V4.Content.FileProvider.GetUriForFile(
-                                WebViewActivity,
+                                cadastrarActivity,
                                 "com.elberio.BriviTor.fileprovider",
                                 photoFile
                                 );
                         // The camera writes the picture to this URI, which is why OnActivityResult
                         // falls back to the file.
                         intent.PutExtra(MediaStore.ExtraOutput, photoURI);
-                        WebViewActivity.StartActivityForResult(intent, FILECHOOSER_RESULTCODE);
+                        cadastrarActivity.StartActivityForResult(intent, FILECHOOSER_RESULTCODE);
                     }
 
                 });
@@ -299,7 +299,7 @@ namespace BriviTor.ClassActivity
                     contentSelectionIntent.AddCategory(Intent.CategoryOpenable);
                     contentSelectionIntent.SetType("*/*");
                     
-                    WebViewActivity.StartActivityForResult(Intent.CreateChooser(contentSelectionIntent, "File Chooser"), FILECHOOSER_RESULTCODE);
+                    cadastrarActivity.StartActivityForResult(Intent.CreateChooser(contentSelectionIntent, "File Chooser"), FILECHOOSER_RESULTCODE);
                     
                     
                 });
@@ -326,12 +326,12 @@ namespace BriviTor.ClassActivity
             private File getPictureFile()
             {
                 var timestamp = GetTimestamp(DateTime.Now);
-                string description = "IMG_" + timestamp;
-                File albumF = WebViewActivity.GetExternalFilesDir(Android.OS.Environment.DirectoryPictures);
+                string imageFileName = "IMG_" + timestamp;
+                File albumF = cadastrarActivity.GetExternalFilesDir(Android.OS.Environment.DirectoryPictures);
                 // CreateTempFile adds random characters between prefix and suffix, so two photos
                 // in the same second still get different names; the directory is app-specific
                 // external storage.
-                File imageF = File.CreateTempFile(description, ".jpg", albumF);
+                File imageF = File.CreateTempFile(imageFileName, ".jpg", albumF);
                 // Recorded for OnActivityResult, which rebuilds the file from this path.
                 pictureFilePath = imageF.AbsolutePath;
                 return imageF;
